@@ -118,8 +118,9 @@ namespace PromptMaster
 
             _header.Controls.Add(_logo);
             _header.Controls.Add(_titleLabel);
-            _header.Controls.Add(_searchBox);
+            // The cue is added before the box so it sits in front of it in the z-order.
             _header.Controls.Add(_searchCue);
+            _header.Controls.Add(_searchBox);
             _header.Resize += Header_Resize;
             // The pill drawn here sits behind the borderless TextBox and gives it its rounded
             // look; it is positioned from the box's current bounds on each paint.
