@@ -65,8 +65,9 @@ namespace PromptMaster
 
             AddButton("Rename", 80, true).Click += RenameButton_Click;
             AddButton("Delete", 122, false).Click += DeleteButton_Click;
-            CancelButton = AddButton("Close", 286, false);
-            ((NeonButton)CancelButton).DialogResult = DialogResult.Cancel;
+            NeonButton closeButton = AddButton("Close", 286, false);
+            closeButton.DialogResult = DialogResult.Cancel;
+            CancelButton = closeButton;
 
             FillList();
         }

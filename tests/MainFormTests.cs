@@ -16,12 +16,36 @@ namespace PromptMaster.Tests
     {
         static Prompt P(string title, string text, string category) { return new Prompt(title, text, category); }
 
+        static void FillPromptDialog(Form f, string title, string text, string category)
+        {
+            List<TextBox> boxes = FindAll<TextBox>(f);
+            boxes.Find(t => !t.Multiline).Text = title;
+            boxes.Find(t => t.Multiline).Text = text;
+            FindAll<ComboBox>(f)[0].Text = category;
+            Click(Find<NeonButton>(f, "OK"));
+        }
+
+        void ManageCategory(string category, string newName, string button)
+        {
+            WhenDialog(f =>
+            {
+                FindAll<ListBox>(f)[0].SelectedItem = category;
+                FindAll<TextBox>(f)[0].Text = newName;
+                Click(Find<NeonButton>(f, button));
+                Click(Find<NeonButton>(f, "Close"));
+            });
+            Click(Find<NeonButton>(Form, "+/-"));
+        }
+
         [Fact]
         public void Start_ShowsHeaderChipsAndOneCardPerPrompt_OrTheEmptyLabel()
         {
             Open();
             Assert.Equal("Prompt Master", Form.Text);
-            Assert.True(Find<Label>(Form, "Search...").Visible);
+            Label cue = Find<Label>(Form, "Search...");
+            Assert.True(cue.Visible);
+            // The cue stands in front of the search box, or it could never be seen.
+            Assert.True(cue.Parent.Controls.GetChildIndex(cue) < cue.Parent.Controls.GetChildIndex(FindAll<TextBox>(Form)[0]));
             Assert.Empty(Cards());
             Assert.True(Find<Label>(Form, "No prompts match. Click \"+ New Prompt\" to create one.").Visible);
 
@@ -45,11 +69,7 @@ namespace PromptMaster.Tests
             WhenDialog(f =>
             {
                 preset = FindAll<ComboBox>(f)[0].Text;
-                List<TextBox> boxes = FindAll<TextBox>(f);
-                boxes.Find(t => !t.Multiline).Text = "New one";
-                boxes.Find(t => t.Multiline).Text = "Some text";
-                FindAll<ComboBox>(f)[0].Text = "Writing";
-                Click(Find<NeonButton>(f, "OK"));
+                FillPromptDialog(f, "New one", "Some text", "Writing");
             });
             Click(Find<NeonButton>(Form, "+ New Prompt"));
 
@@ -93,10 +113,7 @@ namespace PromptMaster.Tests
             {
                 List<TextBox> boxes = FindAll<TextBox>(f);
                 seeded = boxes.Find(t => !t.Multiline).Text + "|" + boxes.Find(t => t.Multiline).Text;
-                boxes.Find(t => !t.Multiline).Text = "New title";
-                boxes.Find(t => t.Multiline).Text = "new text";
-                FindAll<ComboBox>(f)[0].Text = "Writing";
-                Click(Find<NeonButton>(f, "OK"));
+                FillPromptDialog(f, "New title", "new text", "Writing");
             });
             Click(Find<NeonButton>(Cards()[0], "Edit"));
 
@@ -179,36 +196,16 @@ namespace PromptMaster.Tests
             Seed(P("A", "a", "Code"), P("B", "b", "code"), P("C", "c", "Writing"));
             Open();
             ClickChip("Code");
-            WhenDialog(f =>
-            {
-                FindAll<ListBox>(f)[0].SelectedItem = "Code";
-                FindAll<TextBox>(f)[0].Text = "   ";
-                Click(Find<NeonButton>(f, "Rename"));
-                Click(Find<NeonButton>(f, "Close"));
-            });
-            Click(Find<NeonButton>(Form, "+/-"));
+            ManageCategory("Code", "   ", "Rename");
             Assert.Equal(new[] { "All", "Code", "Writing" }, ChipLabels());
 
-            WhenDialog(f =>
-            {
-                FindAll<ListBox>(f)[0].SelectedItem = "Code";
-                FindAll<TextBox>(f)[0].Text = "Dev";
-                Click(Find<NeonButton>(f, "Rename"));
-                Click(Find<NeonButton>(f, "Close"));
-            });
-            Click(Find<NeonButton>(Form, "+/-"));
+            ManageCategory("Code", "Dev", "Rename");
             Assert.Equal(new[] { "All", "Dev", "Writing" }, ChipLabels());
             Assert.True(Find<CategoryChip>(Form, "Dev").Selected);
             Assert.Equal(new[] { "A", "B" }, Cards().ConvertAll(c => c.Prompt.Title));
             Assert.Equal(new[] { "Dev", "Dev", "Writing" }, Saved().ConvertAll(p => p.Category));
 
-            WhenDialog(f =>
-            {
-                FindAll<ListBox>(f)[0].SelectedItem = "Dev";
-                Click(Find<NeonButton>(f, "Delete"));
-                Click(Find<NeonButton>(f, "Close"));
-            });
-            Click(Find<NeonButton>(Form, "+/-"));
+            ManageCategory("Dev", "", "Delete");
             Assert.Equal(new[] { "All", "General", "Writing" }, ChipLabels());
             Assert.True(Find<CategoryChip>(Form, "All").Selected);
             Assert.Equal(3, Cards().Count);
@@ -219,14 +216,7 @@ namespace PromptMaster.Tests
         public void Prompts_AreThereAgainAtTheNextStart()
         {
             Open();
-            WhenDialog(f =>
-            {
-                List<TextBox> boxes = FindAll<TextBox>(f);
-                boxes.Find(t => !t.Multiline).Text = "Kept";
-                boxes.Find(t => t.Multiline).Text = "kept text";
-                FindAll<ComboBox>(f)[0].Text = "Notes";
-                Click(Find<NeonButton>(f, "OK"));
-            });
+            WhenDialog(f => FillPromptDialog(f, "Kept", "kept text", "Notes"));
             Click(Find<NeonButton>(Form, "+ New Prompt"));
 
             Open();
