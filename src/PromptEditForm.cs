@@ -16,8 +16,6 @@ namespace PromptMaster
         ComboBox _categoryBox;
         TextBox _textBox;
         Label _errorLabel;
-        NeonButton _okButton;
-        NeonButton _cancelButton;
 
         public string PromptTitle { get { return _titleBox.Text.Trim(); } }
         public string PromptText { get { return _textBox.Text; } }
@@ -71,27 +69,27 @@ namespace PromptMaster
             _errorLabel.Visible = false;
             Controls.Add(_errorLabel);
 
-            _cancelButton = new NeonButton();
-            _cancelButton.Text = "Cancel";
-            _cancelButton.ForeColor = Theme.Text;
-            _cancelButton.DialogResult = DialogResult.Cancel;
-            _cancelButton.SetBounds(310, 388, 90, 34);
+            NeonButton cancelButton = new NeonButton();
+            cancelButton.Text = "Cancel";
+            cancelButton.ForeColor = Theme.Text;
+            cancelButton.DialogResult = DialogResult.Cancel;
+            cancelButton.SetBounds(310, 388, 90, 34);
 
-            _okButton = new NeonButton();
-            _okButton.Text = "OK";
-            _okButton.Filled = true;
-            _okButton.SetBounds(410, 388, 90, 34);
-            _okButton.Click += OkButton_Click;
+            NeonButton okButton = new NeonButton();
+            okButton.Text = "OK";
+            okButton.Filled = true;
+            okButton.SetBounds(410, 388, 90, 34);
+            okButton.Click += OkButton_Click;
 
-            foreach (NeonButton b in new NeonButton[] { _cancelButton, _okButton })
+            foreach (NeonButton b in new NeonButton[] { cancelButton, okButton })
             {
                 b.Radius = 10;
                 b.Font = Theme.UiFont(9.5f, FontStyle.Bold);
                 b.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
                 Controls.Add(b);
             }
-            AcceptButton = _okButton;
-            CancelButton = _cancelButton;
+            AcceptButton = okButton;
+            CancelButton = cancelButton;
         }
 
         void AddLabel(string text, int y)
