@@ -302,7 +302,16 @@ namespace PromptMaster
         {
             _categoryBar.SuspendLayout();
             _categoryBar.Controls.Clear();
+            // The old chips are disposed so their window handles do not pile up over rebuilds.
+            for (int i = 0; i < _chips.Count; i++) _chips[i].Dispose();
             _chips.Clear();
+
+            List<string> cats = GetDistinctCategories();
+            // A filter on a category that no prompt holds any more falls back to All.
+            bool filterKept = false;
+            for (int i = 0; i < cats.Count; i++)
+                if (string.Equals(_selectedCategory, cats[i], StringComparison.OrdinalIgnoreCase)) filterKept = true;
+            if (!filterKept) _selectedCategory = "";
 
             CategoryChip allChip = new CategoryChip("All", "");
             // The All chip's key is the empty string, so it is selected exactly when no category
@@ -312,7 +321,6 @@ namespace PromptMaster
             _chips.Add(allChip);
             _categoryBar.Controls.Add(allChip);
 
-            List<string> cats = GetDistinctCategories();
             for (int i = 0; i < cats.Count; i++)
             {
                 CategoryChip chip = new CategoryChip(cats[i], cats[i]);
