@@ -365,8 +365,7 @@ namespace PromptMaster
 
         List<string> GetCategoryChoices()
         {
-            List<string> list = GetDistinctCategories();
-            return list;
+            return GetDistinctCategories();
         }
 
         void Chip_Clicked(object sender, EventArgs e)
